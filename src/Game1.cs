@@ -61,6 +61,8 @@ namespace Cyberbots2349
         public Game1()
         {
             graphics = new GraphicsDeviceManager(this);
+            graphics.PreferredBackBufferWidth = 800;
+            graphics.PreferredBackBufferHeight = 600;
             Content.RootDirectory = "Content";
             TargetElapsedTime = new TimeSpan(0, 0, 0, 0, 100);
         }
@@ -1554,7 +1556,7 @@ namespace Cyberbots2349
 
                 soundBank.PlayCue("start");
 
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
                 spriteBatch.Draw(startTexture, viewportRect, Color.White);
 
@@ -1562,7 +1564,7 @@ namespace Cyberbots2349
             }
             else
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend); //THIS WILL DRAW THE GAME SCREEN
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend); //THIS WILL DRAW THE GAME SCREEN
 
                 spriteBatch.Draw(backgroundTexture, viewportRect, Color.White);
 
