@@ -1143,16 +1143,12 @@ namespace Cyberbots2349
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Update(GameTime gameTime)
         {
-            #region
             GamePadState currentState;
 
             KeyboardState currentState2;
 
-            GamePadState gp = GamePad.GetState(PlayerIndex.One);
-
-            if (gp.Buttons.Back == ButtonState.Pressed)
+            if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
                 Exit();
-            #endregion
 
 
             if (pause)
