@@ -1145,7 +1145,7 @@ namespace Cyberbots2349
         {
             GamePadState currentState;
 
-            KeyboardState currentState2;
+            KeyboardState keyboardState;
 
             if (GamePad.GetState(PlayerIndex.One).Buttons.Back == ButtonState.Pressed)
                 Exit();
@@ -1430,72 +1430,72 @@ namespace Cyberbots2349
 
 
 
-                currentState2 = Keyboard.GetState();
+                keyboardState = Keyboard.GetState();
 
-                if (currentState2.IsKeyDown(Keys.S) && !currentState2.IsKeyDown(Keys.A) &&
-                    !currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.D))
+                if (keyboardState.IsKeyDown(Keys.S) && !keyboardState.IsKeyDown(Keys.A) &&
+                    !keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.D))
                 {
                     MakeLaser(0, 30, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.A) &&
-                    !currentState2.IsKeyDown(Keys.S) && !currentState2.IsKeyDown(Keys.D))
+                if (keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.A) &&
+                    !keyboardState.IsKeyDown(Keys.S) && !keyboardState.IsKeyDown(Keys.D))
                 {
                     MakeLaser(0, -30, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.D) && !currentState2.IsKeyDown(Keys.A) &&
-                    !currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.S))
+                if (keyboardState.IsKeyDown(Keys.D) && !keyboardState.IsKeyDown(Keys.A) &&
+                    !keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.S))
                 {
                     MakeLaser(30, 0, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.A) && !currentState2.IsKeyDown(Keys.S) &&
-                    !currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.D))
+                if (keyboardState.IsKeyDown(Keys.A) && !keyboardState.IsKeyDown(Keys.S) &&
+                    !keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.D))
                 {
                     MakeLaser(-30, 0, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.S) && currentState2.IsKeyDown(Keys.D) &&
-                    !currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.A))
+                if (keyboardState.IsKeyDown(Keys.S) && keyboardState.IsKeyDown(Keys.D) &&
+                    !keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.A))
                 {
                     MakeLaser(15, 15, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.S) && currentState2.IsKeyDown(Keys.A) &&
-                    !currentState2.IsKeyDown(Keys.W) && !currentState2.IsKeyDown(Keys.D))
+                if (keyboardState.IsKeyDown(Keys.S) && keyboardState.IsKeyDown(Keys.A) &&
+                    !keyboardState.IsKeyDown(Keys.W) && !keyboardState.IsKeyDown(Keys.D))
                 {
                     MakeLaser(-15, 15, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.W) && currentState2.IsKeyDown(Keys.D) &&
-                    !currentState2.IsKeyDown(Keys.A) && !currentState2.IsKeyDown(Keys.S))
+                if (keyboardState.IsKeyDown(Keys.W) && keyboardState.IsKeyDown(Keys.D) &&
+                    !keyboardState.IsKeyDown(Keys.A) && !keyboardState.IsKeyDown(Keys.S))
                 {
                     MakeLaser(15, -15, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.W) && currentState2.IsKeyDown(Keys.A) &&
-                    !currentState2.IsKeyDown(Keys.S) && !currentState2.IsKeyDown(Keys.D))
+                if (keyboardState.IsKeyDown(Keys.W) && keyboardState.IsKeyDown(Keys.A) &&
+                    !keyboardState.IsKeyDown(Keys.S) && !keyboardState.IsKeyDown(Keys.D))
                 {
                     MakeLaser(-15, -15, alien.position.X - alien.sprite.Width / 4, alien.position.Y - alien.sprite.Height / 4, true);
                 }
 
-                if (currentState2.IsKeyDown(Keys.Up) == true)
+                if (keyboardState.IsKeyDown(Keys.Up) == true)
                 {
                     alien.position.Y -= alien.velocity.Y;
                 }
 
-                if (currentState2.IsKeyDown(Keys.Down) == true)
+                if (keyboardState.IsKeyDown(Keys.Down) == true)
                 {
                     alien.position.Y += alien.velocity.Y;
                 }
 
-                if (currentState2.IsKeyDown(Keys.Left) == true)
+                if (keyboardState.IsKeyDown(Keys.Left) == true)
                 {
                     alien.position.X -= alien.velocity.X;
                 }
 
-                if (currentState2.IsKeyDown(Keys.Right) == true)
+                if (keyboardState.IsKeyDown(Keys.Right) == true)
                 {
                     alien.position.X += alien.velocity.X;
                 }
