@@ -1051,7 +1051,7 @@ namespace Cyberbots2349
                 {
                     if (velX == 0 && velY > 0)
                     {
-                        Lasers[index].rotation = 3.1415927f;  // FACING DOWN
+                        Lasers[index].rotation = MathHelper.Pi;  // FACING DOWN
 
                     }
                     else if (velX == 0 && velY < 0)
@@ -1065,7 +1065,7 @@ namespace Cyberbots2349
                     }
                     else if (velX < 0 && velY == 0)
                     {
-                        Lasers[index].rotation = 1.5707964f;  //  FACING LEFT
+                        Lasers[index].rotation = MathHelper.PiOver2;  //  FACING LEFT
                     }
                     else if (velX > 0 && velY > 0)
                     {
@@ -1077,7 +1077,7 @@ namespace Cyberbots2349
                     }
                     else if (velX < 0 && velY > 0)
                     {
-                        Lasers[index].rotation = 0.7853982f;  //  FACING DOWN LEFT
+                        Lasers[index].rotation = MathHelper.PiOver4;  //  FACING DOWN LEFT
                     }
                     else if (velX < 0 && velY < 0)
                     {
