@@ -15,7 +15,7 @@ using Xunit;
 namespace Cyberbots2349
 {
     /// <summary>
-    /// One test for each job of the game, each through a real Game1 under Xvfb.
+    /// Tests of what the game does, each through a real Game1 under Xvfb.
     /// </summary>
     public class GameTests
     {
